@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class GetParentColor : MonoBehaviour
+{
+	public virtual void Update()
+	{
+		// Unity objects convert to false when missing, so unparented objects skip this.
+		if ((bool)transform.parent)
+		{
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}
