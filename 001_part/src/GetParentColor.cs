@@ -10,6 +10,7 @@ public class GetParentColor : MonoBehaviour
 		// Unity objects convert to false when missing, so unparented objects skip this.
 		if ((bool)transform.parent)
 		{
+			renderer.material.color = transform.parent.renderer.material.color;
 		}
 	}
 

@@ -15,8 +15,17 @@ public class UpdateSettings : MonoBehaviour
 
 	public float glowGrow;
 
+	/// <summary>
+	/// Gives every glow effect's ParticleAnimator the colours to animate through.
+	/// </summary>
 	public virtual void ChangeColors()
 	{
+		int i = 0;
+		while (i < glowEffects.Length)
+		{
+			((ParticleAnimator)glowEffects[i].GetComponent(typeof(ParticleAnimator))).colorAnimation = colors;
+			i++;
+		}
 	}
 
 	/// <summary>

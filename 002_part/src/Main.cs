@@ -718,7 +718,7 @@ public partial class Main : MonoBehaviour {
 				part_b_mesh_collider.material 		= s.collider.material;
 				part_b_mesh_collider.convex 		= true;
 				
-				MeshRenderer active_object_renderer = part_b_game_object.AddComponent("MeshRenderer") as MeshRenderer;
+				active_object_renderer 				= part_b_game_object.AddComponent("MeshRenderer") as MeshRenderer;
 				active_object_renderer.material 	= material_ice;				
 				
 				renderShapeBorder(1, second_mesh_border_lines, ref part_b_game_object, "ice_border_line");
