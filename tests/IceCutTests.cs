@@ -28,6 +28,8 @@ public class IceCutTests
 		Assert.Equal("03", main.cuts_text_b.text);
 		Assert.True(GameObject.Find("cuts_text_slash").renderer.enabled);
 		Assert.Contains(Assert.Single(AudioSource.played), new[] { "ICEFOLEY_6095_81_3", "ICEFOLEY_6095_82_2" });
+		// Either sound can be picked: the random number takes both ends.
+		Assert.Equal(new[] { 1, 2 }, Enumerable.Range(0, 100).Select(_ => main.globals.getRandomInteger(1, 2)).Distinct().OrderBy(n => n));
 		// The upper piece lies over the static point.
 		Assert.True(upper.rigidbody.isKinematic);
 		Assert.False(upper.GetComponent("FallingObject"));
@@ -67,12 +69,15 @@ public class IceCutTests
 	{
 		Main main = Scenes.Ice();
 		Scenes.Swipe(-1, 1, 3, 1);
-		GameObject lower = Piece(main, "a", 0);
+		GameObject lower = Piece(main, "a", 0), upper = Piece(main, "b", 0);
 		Scenes.Swipe(-1, 0.5f, 3, 0.5f);
 
 		Assert.False(lower);
 		Assert.Equal(0, main.border_lines.Single(b => b.game_object == lower).vl.lineWidth);
-		Assert.Equal(1, main.border_lines.Single(b => b.game_object == Piece(main, "b", 0)).vl.lineWidth);
+		VectorLine upper_border = main.border_lines.Single(b => b.game_object == upper).vl;
+		Assert.Equal(1, upper_border.lineWidth);
+		// The outline of the 2 by 1 upper piece, without the edges inside it.
+		Assert.Equal(6, Enumerable.Range(0, upper_border.points3.Length / 2).Sum(i => Vector3.Distance(upper_border.points3[2 * i], upper_border.points3[2 * i + 1])), 4);
 		// Its three triangles are each crossed and make three, nine in all, doubled in the two new pieces.
 		GameObject[] pieces = main.slice_object_list.Skip(2).ToArray();
 		Assert.Equal(18, pieces.Sum(p => p.GetComponent<MeshFilter>().mesh.triangles.Length / 3));
@@ -98,6 +103,7 @@ public class IceCutTests
 		balloon.AddComponent<Rigidbody>().drag = 2;
 		GameObject base_connector = Scenes.Point("baloon_base_connector_1", 5, 4.5f);
 		base_connector.transform.parent = balloon.transform;
+		base_connector.AddComponent<Rigidbody>();
 		Rope rope = new GameObject("rope").AddComponent<Rope>();
 		rope.pointA = base_connector;
 		rope.pointB = connector;
@@ -126,6 +132,7 @@ public class IceCutTests
 		Assert.Equal(3, rope.ropeJoints.Count);
 		Assert.Same(connector.rigidbody, rope.ropeJoints[2].GetComponent<CharacterJoint>().connectedBody);
 		Assert.Same(base_connector.rigidbody, rope.ropeJoints[0].GetComponent<CharacterJoint>().connectedBody);
+		Assert.Same(rope.ropeJoints[0].rigidbody, rope.ropeJoints[1].GetComponent<CharacterJoint>().connectedBody);
 		Assert.Same(balloon_piece, rope.pointB);
 		Assert.Equal(balloon_piece.transform, connector.transform.parent);
 		Assert.Same(rope.ropeJoints[2].rigidbody, balloon_piece.GetComponent<HingeJoint>().connectedBody);
