@@ -7,7 +7,7 @@ Console.WriteLine("== ice: a swipe from (-1, 1) to (7, 1) across both squares ==
 Main main = Scenes.Ice();
 Scenes.Swipe(-1, 1, 7, 1);
 foreach (GameObject piece in main.slice_object_list)
-	Console.WriteLine($"{piece.name}: {piece.GetComponent<MeshFilter>().mesh.triangles.Length / 3} triangles (both faces), "
+	Console.WriteLine($"{piece.name} at {piece.transform.position}: {piece.GetComponent<MeshFilter>().mesh.triangles.Length / 3} triangles (both faces), "
 		+ (piece.rigidbody.isKinematic ? "fixed" : piece.GetComponent("FallingObject") ? "falling" : "hanging"));
 Console.WriteLine($"cuts {main.cuts_text_a.text}/{main.cuts_text_b.text}; sounds played: {string.Join(", ", AudioSource.played)}");
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 // The rest of Main: the fields that a level sets, the swipe that starts a cut, and the geometry that splitObjects uses.
