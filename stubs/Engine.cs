@@ -49,10 +49,11 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.time += Time.deltaTime;
-			foreach (GameObject g in Live())
+			GameObject[] live = Live();
+			foreach (GameObject g in live)
 				foreach (Rigidbody body in g.components.OfType<Rigidbody>().Where(b => !b.isKinematic))
 					g.transform.position += body.velocity * Time.deltaTime;
-			foreach (GameObject g in Live())
+			foreach (GameObject g in live)
 				foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToArray())
 				{
 					if (!b) continue;
