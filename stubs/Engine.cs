@@ -82,6 +82,8 @@ namespace UnityEngine
 		internal static void InvokeRepeating(MonoBehaviour owner, string method, float time, float rate)
 			=> repeats.Add(new Repeat { owner = owner, method = method, due = Time.time + time, rate = rate });
 
+		internal static bool IsInvoking(MonoBehaviour owner, string method) => repeats.Any(r => r.owner == owner && r.method == method);
+
 		// As in Unity, a coroutine runs up to its first yield at once.
 		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
 		{

@@ -144,6 +144,7 @@ namespace UnityEngine
 		public static void print(object message) => Console.WriteLine(message);
 		public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.InvokeRepeating(this, methodName, time, repeatRate);
+		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 	}
 
 	public class WaitForSeconds

@@ -55,6 +55,27 @@ public class FireworksTests
 		Assert.Empty(Launches(show, 1.5f));
 		show.launcher.StartFiring();
 		Assert.NotEmpty(Launches(show, 1.6f));
+		// how_long (2 s) counts from StartFiring; past it the launcher stops itself, and StartFiring starts it again.
+		Launches(show, 4);
+		Assert.True(show.launcher.stop);
+		show.launcher.StartFiring();
+		Assert.NotEmpty(Launches(show, 5));
+	}
+
+	class CountingLauncher : RocketLauncher
+	{
+		public int launches;
+		public override void Launch() { launches++; base.Launch(); }
+	}
+
+	[Fact]
+	public void LauncherSchedulesLaunchOnceNotAgainEachFrame()
+	{
+		Engine.Reset();
+		CountingLauncher launcher = new GameObject("launcher").AddComponent<CountingLauncher>();
+		launcher.StopFiring();
+		Engine.Run(1);
+		Assert.InRange(launcher.launches, 1, Time.frameCount);
 	}
 
 	[Fact]

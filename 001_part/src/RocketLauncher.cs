@@ -39,12 +39,15 @@ public class RocketLauncher : MonoBehaviour
 
 	public virtual void Update()
 	{
-		// Records when firing began, so how_long is counted from the first frame.
+		// Records when firing began, so how_long is counted from the first frame (and again from StartFiring).
 		if (currentTime == (float)0)
 		{
 			currentTime = Time.time;
 		}
-		InvokeRepeating("Launch", (float)0, time);
+		if (!IsInvoking("Launch"))
+		{
+			InvokeRepeating("Launch", (float)0, time);
+		}
 		// Once how_long seconds (5 by default) have passed since currentTime, stop is set.
 		if (!(Time.time <= currentTime + (float)how_long) && !stop)
 		{
@@ -54,6 +57,7 @@ public class RocketLauncher : MonoBehaviour
 
 	public virtual void StartFiring()
 	{
+		currentTime = Time.time;
 		stop = false;
 	}
 
