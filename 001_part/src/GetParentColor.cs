@@ -8,7 +8,7 @@ public class GetParentColor : MonoBehaviour
 	public virtual void Update()
 	{
 		// Unity objects convert to false when missing, so unparented objects skip this.
-		if ((bool)transform.parent)
+		if (transform.parent)
 		{
 			renderer.material.color = transform.parent.renderer.material.color;
 		}

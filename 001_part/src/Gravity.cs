@@ -22,17 +22,17 @@ public class Gravity : MonoBehaviour
 	public Gravity()
 	{
 		useColors = true;
-		addForceAmount = (float)100;
+		addForceAmount = 100;
 		col = Color.white;
 	}
 
 	public virtual void Update()
 	{
-		if ((bool)rigidbody)
+		if (rigidbody)
 		{
 			// Pushes along world Y by force each frame. A negative force pulls down. Objects
 			// without a Rigidbody are skipped.
-			rigidbody.AddForce((float)0, force, (float)0);
+			rigidbody.AddForce(0, force, 0);
 		}
 	}
 

@@ -16,11 +16,10 @@ public class OneShotEmitterCleaner : UnityEngine.MonoBehaviour
 		// Waits one frame so child emitters can make their first burst before emission is switched
 		// off.
 		yield return null;
-		int i = default(int);
-		UnityEngine.Transform child = default(UnityEngine.Transform);
+		int i = 0;
 		while (i < transform.childCount)
 		{
-			child = transform.GetChild(i);
+			UnityEngine.Transform child = transform.GetChild(i);
 			if (child.particleEmitter)
 			{
 				// Stops new particles. Autodestruct then removes the child once its remaining

@@ -29,13 +29,13 @@ public class Randomvelocity : MonoBehaviour
 	public virtual void NewDir()
 	{
 		// Each axis is drawn from -speed to speed. With speed 2, x lies in [-2, 2].
-		randomx = UnityEngine.Random.Range(0f - speed, speed);
+		randomx = UnityEngine.Random.Range(-speed, speed);
 		// When off, y keeps its last value, zero unless set before.
 		if (useYrandom)
 		{
-			randomy = UnityEngine.Random.Range(0f - speed, speed);
+			randomy = UnityEngine.Random.Range(-speed, speed);
 		}
-		randomz = UnityEngine.Random.Range(0f - speed, speed);
+		randomz = UnityEngine.Random.Range(-speed, speed);
 	}
 
 	public virtual void Update()

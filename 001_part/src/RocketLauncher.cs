@@ -31,25 +31,25 @@ public class RocketLauncher : MonoBehaviour
 	{
 		timeMin = 0.4f;
 		timeMax = 0.8f;
-		randomxz = (float)100;
-		speed = (float)600;
-		speedRandom = (float)100;
+		randomxz = 100;
+		speed = 600;
+		speedRandom = 100;
 		how_long = 5;
 	}
 
 	public virtual void Update()
 	{
 		// Records when firing began, so how_long is counted from the first frame (and again from StartFiring).
-		if (currentTime == (float)0)
+		if (currentTime == 0)
 		{
 			currentTime = Time.time;
 		}
 		if (!IsInvoking("Launch"))
 		{
-			InvokeRepeating("Launch", (float)0, time);
+			InvokeRepeating("Launch", 0, time);
 		}
 		// Once how_long seconds (5 by default) have passed since currentTime, stop is set.
-		if (!(Time.time <= currentTime + (float)how_long) && !stop)
+		if (!(Time.time <= currentTime + how_long) && !stop)
 		{
 			stop = true;
 		}
@@ -68,7 +68,7 @@ public class RocketLauncher : MonoBehaviour
 
 	public virtual void Launch()
 	{
-		if (stop == true)
+		if (stop)
 		{
 			return;
 		}
@@ -77,14 +77,14 @@ public class RocketLauncher : MonoBehaviour
 		if (!(Time.time <= nextfire))
 		{
 			nextfire = Time.time + UnityEngine.Random.Range(timeMin, timeMax);
-			Transform transform = (Transform)UnityEngine.Object.Instantiate(rocket, this.transform.position, this.transform.rotation);
+			Transform newRocket = (Transform)UnityEngine.Object.Instantiate(rocket, transform.position, transform.rotation);
 			// Rockets are parented to the launcher, so they move with it.
-			transform.transform.parent = this.transform;
-			float x = UnityEngine.Random.Range(0f - randomxz, randomxz);
-			float z = UnityEngine.Random.Range(0f - randomxz, randomxz);
+			newRocket.parent = transform;
+			float x = UnityEngine.Random.Range(-randomxz, randomxz);
+			float z = UnityEngine.Random.Range(-randomxz, randomxz);
 			// Velocity in launcher space is 500–700 up and up to ±100 on x and z, turned into
 			// world space.
-			transform.rigidbody.velocity = this.transform.TransformDirection(x, speed + UnityEngine.Random.Range(0f - speedRandom, speedRandom), z);
+			newRocket.rigidbody.velocity = transform.TransformDirection(x, speed + UnityEngine.Random.Range(-speedRandom, speedRandom), z);
 		}
 	}
 

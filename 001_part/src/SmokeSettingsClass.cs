@@ -6,7 +6,7 @@ using UnityScript.Lang;
 /// Serializable, so it shows as a nested group wherever a public field holds it.
 /// </summary>
 [Serializable]
-public class SmokeSettingsClass : object
+public class SmokeSettingsClass
 {
 	public Vector3 randomVelocity;
 
