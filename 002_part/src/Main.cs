@@ -21,13 +21,13 @@ public partial class Main : MonoBehaviour {
 		
 		// Collects every new piece from both halves of every cut shape; they are added to
 		// slice_object_list only after all originals are destroyed.
-		List<GameObject> part_a = new List<GameObject>();
+		List<GameObject> new_parts = new List<GameObject>();
 		// Originals are removed after the loop, so objects_in_line and
 		// doubled_geometry_object_list are not changed while being read.
 		List<GameObject> destroy_list = new List<GameObject>();
 		
-		bool created 				= false;
-		bool part_a_created 		= false;
+		bool is_fixed 				= false;
+		bool parts_created 			= false;
 		// Each shape in objects_in_line is tested and cut on its own; shapes the swipe does not
 		// cross fully are skipped.
 		foreach(GameObject s in objects_in_line)
@@ -36,9 +36,9 @@ public partial class Main : MonoBehaviour {
 			if(s == null)
 				continue;
 				
-			float w 			= 0;
-			MeshFilter s_mesh 	= s.GetComponent("MeshFilter") as MeshFilter;
-			Mesh m 				= s_mesh.mesh;
+			float border_length 	= 0;
+			MeshFilter s_mesh 		= s.GetComponent("MeshFilter") as MeshFilter;
+			Mesh m 					= s_mesh.mesh;
 			
 			// Shapes made by an earlier cut carry doubled geometry, so it is halved again before
 			// cutting; otherwise each triangle would be seen twice.
@@ -62,40 +62,37 @@ public partial class Main : MonoBehaviour {
 			int intersect_count 	= 0;
 			for(int i = 0; i < m.triangles.Length;i += 3)
 			{				
-				Vector3 four 		= m.vertices[m.triangles[i]];
-				Vector3 five 		= m.vertices[m.triangles[i + 1]];
-				Vector3 six 		= m.vertices[m.triangles[i + 2]];
+				Vector3 one 		= m.vertices[m.triangles[i]];
+				Vector3 two 		= m.vertices[m.triangles[i + 1]];
+				Vector3 three 		= m.vertices[m.triangles[i + 2]];
 				
-				Vector3 ll1 		= Vector3.zero;							
 				// Vector3.zero is used as the "no intersection" result, so an edge crossed exactly
 				// at the local origin is counted as missed.
-				ll1 				= FindLineIntersection(a_local,b_local,four,five);			
-				if(ll1 != Vector3.zero)
+				Vector3 intersect_one 		= FindLineIntersection(a_local,b_local,one,two);			
+				if(intersect_one != Vector3.zero)
 					intersect_count++;
 					
-				Vector3 ll2 		= Vector3.zero;							
-				ll2 				= FindLineIntersection(a_local,b_local,five,six);
-				if(ll2 != Vector3.zero)
+				Vector3 intersect_two 		= FindLineIntersection(a_local,b_local,two,three);
+				if(intersect_two != Vector3.zero)
 					intersect_count++;
 					
-				Vector3 ll3 		= Vector3.zero;							
-				ll3 				= FindLineIntersection(a_local,b_local,six,four);			
-				if(ll3 != Vector3.zero)
+				Vector3 intersect_three 	= FindLineIntersection(a_local,b_local,three,one);			
+				if(intersect_three != Vector3.zero)
 					intersect_count++;
 					
 				// An odd running total means the swipe ends inside the shape; the scan stops early
 				// and the shape is skipped below.
 				if(intersect_count % 2 == 1)
 				{
-					ll1 			= PrintLineIntersection(a_local,b_local,four, five);
-					ll2 			= PrintLineIntersection(a_local,b_local,five, six);					
-					ll3 			= PrintLineIntersection(a_local,b_local,six, four);
+					intersect_one 			= PrintLineIntersection(a_local,b_local,one, two);
+					intersect_two 			= PrintLineIntersection(a_local,b_local,two, three);					
+					intersect_three 		= PrintLineIntersection(a_local,b_local,three, one);
 					
 					if(showTrace)
 					{
-						print("triangles list " + i + " : a " + four + "b " + five + "c " + six);
+						print("triangles list " + i + " : a " + one + "b " + two + "c " + three);
 						print("Mouse a " + a_local + " Mouse b " + b_local);
-						print("IPa " + ll1 + " IPb " + ll2 + " IPc " + ll3);
+						print("IPa " + intersect_one + " IPb " + intersect_two + " IPc " + intersect_three);
 					}					
 					break;
 				}
@@ -120,10 +117,9 @@ public partial class Main : MonoBehaviour {
 			
 			int new_vertex_index 		= 0;
 			int second_vertex_index 	= 0;
-			Vector3 lv 					= new Vector3();
 			// The first vertex is the reference side: triangles on its side of the swipe go to the
 			// first piece, others to the second.
-			lv 							= m.vertices[0];		
+			Vector3 reference_vertex 	= m.vertices[0];		
 			intersect_count 			= 0;
 			
 			List<Vector3> intersection_points = new List<Vector3>();
@@ -136,13 +132,9 @@ public partial class Main : MonoBehaviour {
 				if(showTrace)
 					print("triangles list: i " + i + " a " + one + "b " + two + "c " + three);				
 
-				Vector3 intersect_one 		= Vector3.zero;						
-				Vector3 intersect_two 		= Vector3.zero;						
-				Vector3 intersect_three 	= Vector3.zero;
-				
-				intersect_one 				= FindLineIntersection(a_local, b_local, one, two);				
-				intersect_two 				= FindLineIntersection(a_local, b_local, two, three);				
-				intersect_three 			= FindLineIntersection(a_local, b_local, three, one);
+				Vector3 intersect_one 		= FindLineIntersection(a_local, b_local, one, two);				
+				Vector3 intersect_two 		= FindLineIntersection(a_local, b_local, two, three);				
+				Vector3 intersect_three 	= FindLineIntersection(a_local, b_local, three, one);
 				
 				int point_a_intersections 	= 0;
 				int point_b_intersections 	= 0;
@@ -195,7 +187,7 @@ public partial class Main : MonoBehaviour {
 				// vertex's side of the swipe.
 				if(intersection_points.Count == 0)
 				{					
-					if(OnSameSide(one, lv, a_local, b_local))
+					if(OnSameSide(one, reference_vertex, a_local, b_local))
 						addTriangle(one, two, three, ref new_vertices, ref new_uv, ref new_triangles, ref new_vertex_index);
 					else
 						addTriangle(one, two, three, ref second_vertices, ref second_uv, ref second_triangles, ref second_vertex_index);
@@ -214,7 +206,7 @@ public partial class Main : MonoBehaviour {
 					// With two crossings, the lone corner makes one triangle and the quad is split
 					// into two triangles; the piece each goes to depends on which side the lone
 					// corner lies relative to the crossing line.
-					if(OnSameSide(triangle[0], lv, intersection_points[0], intersection_points[1]))
+					if(OnSameSide(triangle[0], reference_vertex, intersection_points[0], intersection_points[1]))
 					{
 						addTriangle(triangle[0], intersection_points[0], intersection_points[1], ref new_vertices, ref new_uv, ref new_triangles, ref new_vertex_index);						
 						addTriangle(triangle[1],intersection_points[0],triangle[2] , ref second_vertices, ref second_uv, ref second_triangles, ref second_vertex_index);
@@ -246,8 +238,8 @@ public partial class Main : MonoBehaviour {
 			part_a_mesh_filter.mesh.uv 				= new_uv.ToArray();
 			part_a_mesh_filter.mesh.triangles 		= new_triangles.ToArray();			
 			
-			// w adds up the outline length of the piece; it is reset before each piece.
-			w 								= 0;
+			// border_length adds up the outline length of the piece; it is reset before each piece.
+			border_length 					= 0;
 			List<Vector3> border_list 		= new List<Vector3>();
 			List<Line> part_a_border_list 	= new List<Line>();
 			
@@ -260,9 +252,6 @@ public partial class Main : MonoBehaviour {
 				Vector3 one = new_vertices[i];
 				Vector3 two = new_vertices[i + 1];
 				Vector3 three = new_vertices[i + 2];
-				Vector3 onetwo_avg = one + (two - one) / 2;
-				Vector3 twothree_avg = two + (three - two) / 2;
-				Vector3 threeone_avg = three + (one - three) / 2;
 				
 				foreach(GameObject conj in conjunction_points_list)
 				{
@@ -316,7 +305,7 @@ public partial class Main : MonoBehaviour {
 						 border_line_1.p1 = one;
 						 border_line_1.p2 = two;
 					part_a_border_list.Add(border_line_1);
-					w += Vector3.Distance(border_line_1.p1, border_line_1.p2);
+					border_length += Vector3.Distance(border_line_1.p1, border_line_1.p2);
 				}
 				
 				if(checkForExternalSide(new_vertices.ToArray(), two, three))
@@ -325,7 +314,7 @@ public partial class Main : MonoBehaviour {
 						 border_line_2.p1 = two;
 						 border_line_2.p2 = three;
 					part_a_border_list.Add(border_line_2);						
-					w += Vector3.Distance(border_line_2.p1, border_line_2.p2);
+					border_length += Vector3.Distance(border_line_2.p1, border_line_2.p2);
 				}
 				
 				if(checkForExternalSide(new_vertices.ToArray(), three, one))
@@ -334,7 +323,7 @@ public partial class Main : MonoBehaviour {
 						 border_line_3.p1 = three;
 						 border_line_3.p2 = one;
 					part_a_border_list.Add(border_line_3);						
-					w += Vector3.Distance(border_line_3.p1, border_line_3.p2);
+					border_length += Vector3.Distance(border_line_3.p1, border_line_3.p2);
 				}
 			}			
 			
@@ -355,9 +344,9 @@ public partial class Main : MonoBehaviour {
 			
 			renderShapeBorder(1, part_a_border_list, ref part_a_game_object,"ice_border_line");
 			
-			part_a.Add(part_a_game_object);
+			new_parts.Add(part_a_game_object);
 			
-			created = false;
+			is_fixed = false;
 			// A piece stays fixed only if the source was not already falling and a ray from a
 			// static marker hits the piece.
 			if(s.rigidbody == null || s.rigidbody.useGravity == false)
@@ -373,14 +362,14 @@ public partial class Main : MonoBehaviour {
 					{
 						if(hit.collider.gameObject.Equals(part_a_game_object))
 						{
-							created = true;
+							is_fixed = true;
 							break;
 						}
 					}
 				}
 			}
 			
-			if(!created)
+			if(!is_fixed)
 			{
 				Rigidbody r  		= part_a_game_object.AddComponent("Rigidbody") as Rigidbody;
 				// Movement is kept in the XY plane: no Z motion and rotation only about Z.
@@ -516,7 +505,7 @@ public partial class Main : MonoBehaviour {
 							{
 								// On a fixed piece the connector is only parented; the piece stays
 								// kinematic.
-								if(created)
+								if(is_fixed)
 								{
 									part_a_game_object.rigidbody.isKinematic 	= true;
 									part_a_game_object.rigidbody.useGravity 	= false;
@@ -633,7 +622,7 @@ public partial class Main : MonoBehaviour {
 				part_b_mesh_filter.mesh.triangles 		= second_triangles.ToArray();	
 				
 				
-				w 					= 0;
+				border_length 		= 0;
 				border_list 		= new List<Vector3>();				
 				List<Line> second_mesh_border_lines 	= new List<Line>();
 				
@@ -644,9 +633,6 @@ public partial class Main : MonoBehaviour {
 					Vector3 one 		= second_vertices[i];
 					Vector3 two 		= second_vertices[i + 1];
 					Vector3 three 		= second_vertices[i + 2];
-					Vector3 onetwo_avg 	= one + (two - one) / 2;
-					Vector3 twothree_avg= two + (three - two) / 2;
-					Vector3 threeone_avg= three + (one - three) / 2;
 					
 					foreach(GameObject conj in conjunction_points_list)
 					{
@@ -689,7 +675,7 @@ public partial class Main : MonoBehaviour {
 							 border_line_1.p1 = one;
 							 border_line_1.p2 = two;							   
 						second_mesh_border_lines.Add(border_line_1);
-						w += Vector3.Distance(border_line_1.p1, border_line_1.p2);
+						border_length += Vector3.Distance(border_line_1.p1, border_line_1.p2);
 					}
 					
 					if(checkForExternalSide(second_vertices.ToArray(), two, three))
@@ -698,7 +684,7 @@ public partial class Main : MonoBehaviour {
 							 border_line_2.p1 = two;
 							 border_line_2.p2 = three;						   
 						second_mesh_border_lines.Add(border_line_2);						
-						w += Vector3.Distance(border_line_2.p1, border_line_2.p2);
+						border_length += Vector3.Distance(border_line_2.p1, border_line_2.p2);
 					}
 					
 					if(checkForExternalSide(second_vertices.ToArray(), three, one))
@@ -707,7 +693,7 @@ public partial class Main : MonoBehaviour {
 							 border_line_3.p1 = three;
 							 border_line_3.p2 = one;							   
 						second_mesh_border_lines.Add(border_line_3);
-						w += Vector3.Distance(border_line_3.p1, border_line_3.p2);
+						border_length += Vector3.Distance(border_line_3.p1, border_line_3.p2);
 					}
 				}
 				
@@ -722,9 +708,9 @@ public partial class Main : MonoBehaviour {
 				active_object_renderer.material 	= material_ice;				
 				
 				renderShapeBorder(1, second_mesh_border_lines, ref part_b_game_object, "ice_border_line");
-				part_a.Add(part_b_game_object);
+				new_parts.Add(part_b_game_object);
 
-				created 							= false;
+				is_fixed 							= false;
 				if(s.rigidbody == null || s.rigidbody.useGravity == false)
 				{
 					foreach(GameObject stat in static_points_list)
@@ -736,14 +722,14 @@ public partial class Main : MonoBehaviour {
 						{
 							if(hit.collider.gameObject.Equals(part_b_game_object))
 							{
-								created = true;
+								is_fixed = true;
 								break;
 							}
 						}
 					}
 				}
 				
-				if(!created)
+				if(!is_fixed)
 				{
 					Rigidbody r  		= part_b_game_object.AddComponent("Rigidbody") as Rigidbody;
 					r.constraints  		= RigidbodyConstraints.FreezePositionZ;
@@ -851,7 +837,7 @@ public partial class Main : MonoBehaviour {
 								GameObject baloon = GameObject.Find("baloon_" + conn.name.Substring(conn.name.Length - 1));
 								if(baloon != null)
 								{
-									if(created)
+									if(is_fixed)
 									{
 										part_b_game_object.rigidbody.isKinematic 	= true;
 										part_b_game_object.rigidbody.useGravity		= false;
@@ -965,15 +951,15 @@ public partial class Main : MonoBehaviour {
 			slice_object_list.Remove(destroy);
 		}		
 		
-		foreach(GameObject p in part_a)
+		foreach(GameObject p in new_parts)
 		{
 			slice_object_list.Add(p);
-			part_a_created = true;
+			parts_created = true;
 		}
 		
 		// The counter rises once per swipe, not once per shape, and only when at least one shape
 		// was cut.
-		if(part_a_created)
+		if(parts_created)
 		{
 			cuts_count++;			
 			// Counts below 10 get a leading zero, so 7 shows as "07" and 12 as "12".
